@@ -87,7 +87,7 @@ public class DialogManager : MonoBehaviour {
   /// When CheckViewStatus reports the screen busy, the request is queued with its diaryType and the
   /// timer is started. No dialog state changes in that case.
   /// </summary>
-  public void showDialog ( CommonDefine.dialogType dialogType , CommonDefine.diaryType ? diaryType ) {
+  public void showDialog ( CommonDefine.dialogType dialogType , CommonDefine.diaryType ? diaryType = null ) {
      
     CanvasManager canvasManager = 
       GameObject.Find ("ManagerObject").GetComponent <CanvasManager>();
