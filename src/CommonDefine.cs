@@ -144,26 +144,31 @@ public class CommonDefine : MonoBehaviour {
 	/// </summary>
 	public static void SetStatus(int diaryPage, CommonDefine.diaryType? diaryKind, diaryStatus status) {
 		if (diaryKind == CommonDefine.diaryType.nomal || diaryKind == CommonDefine.diaryType.tutorial){
+			// 閉じている状態から開いた時だけ開放数を数える
+			bool isNewOpen = nomalDiaryStatus [diaryPage - 1] == (int)diaryStatus.close;
 			// Save Variable
 			nomalDiaryStatus [diaryPage - 1] = (int)status;
 			// Save Data
 			string savekey = "nomal_diary_" + (diaryPage - 1).ToString();
 			PlayerPrefs.SetInt (savekey, (int)status);
 
-			// The stored count grows by one on every call, whatever the previous status was, so
-			// moving a page from open to read also adds one until SetDiaryStatus recounts.
-			int allDiaryStatus = PlayerPrefs.GetInt(NOMAL_DIARY_OPEN_STATUS, 0); 
-			PlayerPrefs.SetInt(NOMAL_DIARY_OPEN_STATUS, (allDiaryStatus + 1));
+			if (isNewOpen) {
+				int allDiaryStatus = PlayerPrefs.GetInt(NOMAL_DIARY_OPEN_STATUS, 0); 
+				PlayerPrefs.SetInt(NOMAL_DIARY_OPEN_STATUS, (allDiaryStatus + 1));
+			}
 	
 		} else {
+			bool isNewOpen = specialDiaryStatus [diaryPage - 1] == (int)diaryStatus.close;
 			// Save Variable
 			specialDiaryStatus [diaryPage - 1] = (int)status;
 			// Save Data
 			string savekey = "special_diary_" + (diaryPage - 1).ToString();
 			PlayerPrefs.SetInt (savekey, (int)status);
 
-			int allDiaryStatus = PlayerPrefs.GetInt(SPECIAL_DIARY_OPEN_STATUS, 0); 
-			PlayerPrefs.SetInt(SPECIAL_DIARY_OPEN_STATUS, (allDiaryStatus + 1));
+			if (isNewOpen) {
+				int allDiaryStatus = PlayerPrefs.GetInt(SPECIAL_DIARY_OPEN_STATUS, 0); 
+				PlayerPrefs.SetInt(SPECIAL_DIARY_OPEN_STATUS, (allDiaryStatus + 1));
+			}
 		}
 
 	}

@@ -4,6 +4,8 @@ using UnityEngine;
 
 public class CoroutineCommon : MonoBehaviour {
 	private static CoroutineCommon self;
+	// 実行中の移動停止コルーチン
+	private static IEnumerator moveStopRoutine;
 	// Use this for initialization
 	public void init(){
 		// Coroutines run on this separate object, so every call must come after init.
@@ -21,12 +23,11 @@ public class CoroutineCommon : MonoBehaviour {
 			self.StartCoroutine (DoCallWaitForSeconds_START_MOVE());
 			break;
 		case "move_stop":
-			self.StartCoroutine (DoCallWaitForSeconds_STOP_MOVE());
+			moveStopRoutine = DoCallWaitForSeconds_STOP_MOVE();
+			self.StartCoroutine (moveStopRoutine);
 			break;
 		case "move_stop_now":
-			// The enumerator passed here is a new instance, so a stop-move coroutine already
-			// running is not cancelled by it.
-			self.StopCoroutine (DoCallWaitForSeconds_STOP_MOVE());
+			self.StopCoroutine (moveStopRoutine);
 			CatAnimation.mainObject.GetComponent<Rigidbody> ().velocity = new Vector2(0, 0);
 			break;
 		}

@@ -161,10 +161,9 @@ public class TrashController : MonoBehaviour {
 		float minY = cat.transform.localPosition.y;
 		float maxY = minY + catSize.y;
 		
-		// Retries when the first point lands inside the cat's rectangle. The loop condition mixes
-		// && and ||, so it does not simply test for a point outside that rectangle.
+		// Retries while the point lies inside the cat's rectangle.
 		if (minX < x && x < maxX && minY < y && y < maxY) {
-			while (minX > x || (x > maxX && minY > y || y > maxY)) {
+			while (minX < x && x < maxX && minY < y && y < maxY) {
 				x = Random.Range (CommonDefine.minX, CommonDefine.maxX);
 				y = Random.Range (CommonDefine.minY, CommonDefine.maxY);
 			}
