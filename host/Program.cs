@@ -148,22 +148,21 @@ namespace CatDiaryHost
             return true;
         }
 
-        /// <summary>A name, or a path of names (FoodList/niboshi), with [k] to pick the k-th (from 1).</summary>
+        /// <summary>A name, or a path of names (FoodList/niboshi), each with [k] to pick the k-th (from 1, in hierarchy order).</summary>
         public static GameObject Find(string path)
         {
-            var m = Regex.Match(path, @"^(.*?)(?:\[(\d+)\])?$");
-            var names = m.Groups[1].Value.Split('/');
-            var found = Engine.Hierarchy().Where(g => Matches(g, names)).ToList();
-            if (m.Groups[2].Success) return found.ElementAtOrDefault(int.Parse(m.Groups[2].Value) - 1);
+            List<GameObject> found = null;
+            foreach (var segment in path.Split('/'))
+            {
+                var m = Regex.Match(segment, @"^(.*?)(?:\[(\d+)\])?$");
+                string name = m.Groups[1].Value;
+                var candidates = found == null
+                    ? Engine.Hierarchy().Where(g => g.name == name).ToList()
+                    : found.SelectMany(g => g.transform.Cast<Transform>()).Select(t => t.gameObject).Where(g => g.name == name).ToList();
+                if (m.Groups[2].Success) candidates = candidates.Skip(int.Parse(m.Groups[2].Value) - 1).Take(1).ToList();
+                found = candidates;
+            }
             return found.FirstOrDefault(g => g.activeInHierarchy) ?? found.FirstOrDefault();
-        }
-
-        static bool Matches(GameObject g, string[] names)
-        {
-            var t = g.transform;
-            for (int i = names.Length - 1; i >= 0; i--, t = t.parent)
-                if (t == null || t.gameObject.name != names[i]) return false;
-            return true;
         }
 
         static GameObject Target(string path)
