@@ -184,7 +184,7 @@ namespace CatDiaryHost
                     case Text x: lines.Add($"  text: {x.text.Replace("\n", "\\n")} (enabled {x.enabled})"); break;
                     case Image x: lines.Add($"  image: sprite={x.sprite?.name ?? "(none)"} color={x.color} enabled={x.enabled}"); break;
                     case Button x: lines.Add($"  button: enabled={x.enabled} interactable={x.interactable}"); break;
-                    case SkeletonAnimation x: lines.Add($"  animation: {x.AnimationName} loop={x.loop} playing={x.state?.current ?? "(none)"}"); break;
+                    case SkeletonAnimation x: lines.Add($"  animation: {x.AnimationName} loop={x.loop} playing={x.state?.current ?? "(none)"} data={x.skeletonDataAsset?.name ?? "(none)"}"); break;
                     case Rigidbody x: lines.Add($"  velocity: {x.velocity} gravity={x.useGravity} kinematic={x.isKinematic}"); break;
                     case AudioSource x: lines.Add($"  audio: clip={x.clip?.name ?? "(none)"} mute={x.mute}"); break;
                     case tk2dSprite x: lines.Add($"  sprite: {x.spriteName} color={x.color}"); break;

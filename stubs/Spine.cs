@@ -15,6 +15,7 @@ namespace Spine
         public bool loop;
         float time;
         int plays;
+        bool ended;
 
         public void SetAnimation(int trackIndex, string animationName, bool loop)
         {
@@ -22,16 +23,18 @@ namespace Spine
             this.loop = loop;
             time = 0;
             plays = 0;
+            ended = false;
         }
 
         internal void Update(float dt)
         {
-            if (current == null) return;
+            // A play that has ended without looping holds its last frame, as Spine's track entry does.
+            if (current == null || ended) return;
             time += dt;
             if (time + 1e-4f < Duration) return;
             time -= Duration;
             plays++;
-            if (!loop) current = null;
+            ended = !loop;
             Complete?.Invoke(this, 0, plays);
         }
     }
