@@ -231,3 +231,23 @@ namespace CatDiary.Tests
         }
     }
 }
+
+namespace CatDiary.Tests
+{
+    public class RuleTests
+    {
+        [Fact]
+        public void TrashStopsAtFifteen()
+        {
+            var run = HostRun.Start(HostRun.Played(("trash_last_update", HostRun.Now - 1000)), "wait 0.3;pause");
+            Assert.Equal(15, run.Int("user_trash"));
+        }
+
+        [Fact]
+        public void ADialogAskedForWhileTheScreenIsBusyWaitsForIt()
+        {
+            var run = HostRun.Start(HostRun.Played(), "click DiaryListButton;click BookButton;inspect DialogView;click ListCloseButton;wait 1;inspect DialogView;wait 2.5;inspect DialogView;show");
+            run.Saw("DialogView: active=False", "DialogView: active=False", "DialogView: active=True", "MainText: おすすめの\\n無料マンガアプリがあります。");
+        }
+    }
+}
