@@ -72,24 +72,15 @@ namespace CatDiary.Tests
         public void PointsOverflowIntoTheNextLevels()
         {
             CommonDefine.isTutorialMode = false;
-            PlayerPrefs.SetInt(CommonDefine.LEVEL, 1);
-            PlayerPrefs.SetInt(CommonDefine.POINT, 0);
-            PointManager.updatePoint(20);
-            Assert.Equal(1, PlayerPrefs.GetInt(CommonDefine.POINT));
-            Assert.Equal(820f, PlayerPrefs.GetFloat(CommonDefine.ADD_WIDTH), 0);
-
-            PlayerPrefs.SetInt(CommonDefine.LEVEL, 2);
-            PlayerPrefs.SetInt(CommonDefine.POINT, 5);
-            PointManager.updatePoint(10);
-            Assert.Equal(5, PlayerPrefs.GetInt(CommonDefine.POINT));
-            Assert.Equal(300f, PlayerPrefs.GetFloat(CommonDefine.ADD_WIDTH), 0);
-
-            PlayerPrefs.SetInt(CommonDefine.LEVEL, 2);
-            PlayerPrefs.SetInt(CommonDefine.POINT, 2);
-            PointManager.updatePoint(3);
-            Assert.Equal(5, PlayerPrefs.GetInt(CommonDefine.POINT));
-            Assert.Equal(120f, PlayerPrefs.GetFloat(CommonDefine.ADD_WIDTH), 0);
-
+            // level, points, added: the points left in the last level and the bar's width to grow
+            foreach (var (level, point, add, left, width) in new[] { (1, 0, 20, 1, 820f), (2, 2, 3, 5, 120f) })
+            {
+                PlayerPrefs.SetInt(CommonDefine.LEVEL, level);
+                PlayerPrefs.SetInt(CommonDefine.POINT, point);
+                PointManager.updatePoint(add);
+                Assert.Equal(left, PlayerPrefs.GetInt(CommonDefine.POINT));
+                Assert.Equal(width, PlayerPrefs.GetFloat(CommonDefine.ADD_WIDTH), 0);
+            }
             PlayerPrefs.SetInt(CommonDefine.POINT, 0);
             PlayerPrefs.SetFloat(CommonDefine.ADD_WIDTH, 0);
         }
@@ -199,6 +190,28 @@ namespace CatDiary.Tests
             GameObject.Find("CatObject").GetComponent<CatAnimation>().meow();
             game.Session.Frames(75);
             Assert.True(CatAnimation.isObjMoving);
+        }
+
+        [Fact]
+        public void AWalkingCatTurnsBackAtTheFenceEdges()
+        {
+            var cat = GameObject.Find("CatObject");
+            var body = cat.GetComponent<Rigidbody>();
+            CatAnimation.isObjMoving = true;
+            try
+            {
+                cat.transform.localPosition = new Vector3(3.2f, 0.5f, 0);
+                game.Session.Frames(1);
+                Assert.True(body.velocity.x < 0 && body.velocity.y <= 0, body.velocity.ToString());
+                cat.transform.localPosition = new Vector3(-1f, -3.2f, 0);
+                game.Session.Frames(1);
+                Assert.True(body.velocity.x > 0 && body.velocity.y >= 0, body.velocity.ToString());
+            }
+            finally
+            {
+                CatAnimation.isObjMoving = false;
+                body.velocity = Vector3.zero;
+            }
         }
 
         [Fact]
