@@ -70,8 +70,8 @@ namespace CatDiary.Tests
         [Fact]
         public void CleaningScrapAndFootprintPaysCoins()
         {
-            var run = Start(Played(("trash_last_update", Now - 41)), "wait 0.1;tap scrap;wait 2;show;tap footprint;wait 1.2;show;pause", "--seed", "3");
-            run.Saw("sound: trash_throw_se", "sound: trash_in_se", "sound: addCoin_se", "MoneyText: 1", "sound: trash_in_se", "MoneyText: 4");
+            var run = Start(Played(("trash_last_update", Now - 40)), "wait 0.1;tap scrap;tap footprint;wait 1.1;show;wait 1.1;show;pause", "--seed", "3");
+            run.Saw("sound: trash_throw_se", "sound: trash_in_se", "sound: trash_in_se", "sound: addCoin_se", "MoneyText: 3", "sound: addCoin_se", "MoneyText: 4");
             Assert.Equal(12, run.Int("user_trash"));
         }
     }
