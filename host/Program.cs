@@ -18,6 +18,7 @@ namespace CatDiaryHost
         public static int Main(string[] args)
         {
             string prefs = "prefs.txt";
+            Engine.Seed(Environment.TickCount);
             for (int i = 0; i < args.Length; i++)
             {
                 switch (args[i])
