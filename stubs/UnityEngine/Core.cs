@@ -214,7 +214,7 @@ namespace UnityEngine
             copy.name = original.name + "(Clone)";
             foreach (var pair in map)
                 if (pair.Value is Component c && !(c is Transform)) Remap(c, map);
-            if (Engine.awakeAllowed && copy.activeInHierarchy) Engine.AwakeTree(copy);
+            Engine.AwakeTree(copy);
             return copy;
         }
 

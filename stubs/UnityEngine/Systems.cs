@@ -152,7 +152,7 @@ namespace UnityEngine
     {
         public readonly byte[] bytes;
         public bool isDone => true;
-        public WWW(string url) { bytes = File.ReadAllBytes(url.StartsWith("file://") ? url.Substring(7) : url); }
+        public WWW(string url) { bytes = File.ReadAllBytes(url); }
     }
 
     /// <summary>
@@ -220,8 +220,7 @@ namespace UnityEngine
     /// <summary>The phone's Java bridge, enough for PackageInfo.versionName, which is Application.version.</summary>
     public class AndroidJavaObject
     {
-        protected readonly string className;
-        public AndroidJavaObject(string className) { this.className = className; }
+        public AndroidJavaObject(string className) { }
         public T GetStatic<T>(string field) => Answer<T>(field);
         public T Call<T>(string method, params object[] args) => Answer<T>(method);
         public T Get<T>(string field) => Answer<T>(field);
