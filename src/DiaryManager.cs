@@ -29,8 +29,6 @@ public class DiaryManager : MonoBehaviour {
 	void Awake () {
 		// close Menu
 		backButton.onClick.AddListener (() => backView ());
-
-		lineStickerButton.SetActive (false);
 	}
 
 	void Start () {
@@ -185,7 +183,7 @@ public class DiaryManager : MonoBehaviour {
 				// list.
 				CommonDefine.SetStatus (diaryPage, diaryKind, CommonDefine.diaryStatus.read);
 			} else {
-				
+				lineStickerButton.SetActive (false);
 				if (diaryKind == CommonDefine.diaryType.special_1 && diaryKind != null) {
 					diaryDetail.text = "金の缶詰\n沢山くれたら…\n見せてあげるにゃ";
 				} else if (diaryKind == CommonDefine.diaryType.special_2 && diaryKind != null) {
