@@ -202,9 +202,9 @@ namespace CatDiary.Tests
         public void SharingAPageSendsItsTextAndImageAndTheStickerLinkOpens()
         {
             var run = Start(Played(("nomal_diary_4", 1), ("special_diary_4", 2)),
-                "click DiaryListButton;click NomalGrid/nomal[5];click ShareButton;click BackButton;click SpecialGrid/special[5];click BackButton;click SpecialGrid/special[5];click LineStickerButton");
+                "click DiaryListButton;click SpecialGrid/special[5];click LineStickerButton;click BackButton;click SpecialGrid/special[2];inspect LineStickerButton;click BackButton;click NomalGrid/nomal[5];click ShareButton");
             string copy = Path.Combine(Path.GetTempPath(), "catdiary-cache", "twitterImage.png");
-            run.Saw("share: 仕方ないから 遊んであげました | url: (none) | image: " + copy, "open url: http://line.me/S/sticker/1287893");
+            run.Saw("open url: http://line.me/S/sticker/1287893", "LineStickerButton: active=False", "share: 仕方ないから 遊んであげました | url: (none) | image: " + copy);
             Assert.Equal(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "thumb_img_dialy_005.png")), File.ReadAllBytes(copy));
         }
 
