@@ -127,6 +127,7 @@ public class AdManager : MonoBehaviour
     {
         if (kind == adKind.item)
         {
+            itemAdDuration = 0;
             switch (random_item)
             {
                 case 0:
