@@ -230,6 +230,9 @@ public class TrashAnimation : MonoBehaviour {
 		} else {
 			GameObject destroyPrefabImage = trash.transform.FindChild ("Image").gameObject;
 			GameObject destroyPrefabAnime = trash.transform.FindChild ("Anime").gameObject;
+			// The image is hidden once the smoke starts, so a trash is cleaned only once.
+			if (!destroyPrefabImage.activeSelf)
+				return;
 			destroyPrefabImage.SetActive (false);
 			SoundManager.instance.PlaySingle( trashSound2, SoundManager.soundType.trash );
 			SkeletonAnimation skeletonAnimation = destroyPrefabAnime.GetComponent<SkeletonAnimation>();
