@@ -139,6 +139,7 @@ namespace CatDiaryHost
                     if (paused) { paused = false; Engine.Pause(false); Frames(1); }
                     break;
                 case "quit":
+                    if (!paused) Engine.Pause(true);
                     Engine.Quit();
                     ended = true;
                     return false;
