@@ -61,7 +61,7 @@ namespace CatDiary.Tests
         [Fact]
         public void TrashAppearsEveryThreeSecondsAndTimeAwayIsCaughtUp()
         {
-            var run = Start(Played(("trash_last_update", Now - 19)), "wait 0.2;pause", "--seed", "3");
+            var run = Start(Played(("trash_last_update", Now - 19)), "wait 0.2", "--seed", "3");
             Assert.Equal(7, run.Int("user_trash"));
             var more = Start(Played(("trash_last_update", Now)), "wait 4.2;pause;wait 5;resume;wait 0.2;pause", "--seed", "3");
             Assert.Equal(3, more.Int("user_trash"));
@@ -70,7 +70,7 @@ namespace CatDiary.Tests
         [Fact]
         public void CleaningScrapAndFootprintPaysCoins()
         {
-            var run = Start(Played(("trash_last_update", Now - 40)), "wait 0.1;tap scrap;tap footprint;wait 1.1;show;wait 1.1;show;pause", "--seed", "3");
+            var run = Start(Played(("trash_last_update", Now - 40)), "wait 0.1;tap scrap;swipe footprint;tap footprint;wait 1.1;show;wait 1.1;show;pause", "--seed", "3");
             run.Saw("sound: trash_throw_se", "sound: trash_in_se", "sound: trash_in_se", "sound: addCoin_se", "MoneyText: 3", "sound: addCoin_se", "MoneyText: 4");
             Assert.Equal(12, run.Int("user_trash"));
         }
@@ -172,6 +172,7 @@ namespace CatDiary.Tests
         {
             var poster = Start(Played(("operating_time_itemad", 400)), "wait 0.3;click PosterAd;show;click EnterButton", "--seed", "1");
             poster.Saw("MainText: おすすめの情報が有ります", "ad: AdMob interstitial shown");
+            Assert.Equal(0, poster.Int("operating_time_itemad"));
             var flyer = Start(Played(("operating_day", DateTime.Now.AddDays(-1).Day)), "wait 0.3;click FlyerAd;show;click EnterButton", "--seed", "5");
             flyer.Saw("MainText: にゃにゃにゃにゃにゃ〜ん", "ad: AdMob interstitial shown");
         }
