@@ -5,8 +5,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Security.Cryptography;
-using System.Text;
 using CatDiaryHost;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -49,7 +47,7 @@ namespace CatDiary.Tests
         [Fact]
         public void AdMobTestModeRequestsForThisDeviceAndShowsItsIdAndBannerSize()
         {
-            string id = string.Concat(MD5.HashData(Encoding.UTF8.GetBytes(SystemInfo.deviceUniqueIdentifier)).Select(b => b.ToString("X2")));
+            string id = AdMobUtility.GetTestDeviceId();
             Assert.Equal("テストモードで実行中にゃ\nadmobTestDeviseId:" + id + "\nadsize:640x100", game.TestModeText);
             Assert.Contains("ad: AdMob banner shown (test device " + id + ")", game.Out.ToString());
         }

@@ -102,8 +102,6 @@ namespace UnityEngine
         }
         public Component[] GetComponents() => components.ToArray();
 
-        internal override bool IsGone => destroyed;
-
         /// <summary>Active objects only.</summary>
         public static GameObject Find(string name) => Engine.Hierarchy().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         public static GameObject FindWithTag(string tag) => Engine.Hierarchy().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
