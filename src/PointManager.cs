@@ -131,7 +131,7 @@ public class PointManager : MonoBehaviour {
 			PlayerPrefs.SetFloat (CommonDefine.ADD_WIDTH, 0);
 			while (isNotEnd) {
 				int diffPoint = sumPoint - (maxPointArray [currentLevel]);
-				if (diffPoint > 0) {
+				if (diffPoint >= 0) {
 					if (restPoint == 0) {
 						useNowPoint = (maxPointArray [currentLevel] - nowPoint);
 						restPoint = addPoint - (maxPointArray [currentLevel] - nowPoint);
@@ -147,7 +147,7 @@ public class PointManager : MonoBehaviour {
 					currentLevel = currentLevel + 1;
 					sumPoint = restPoint;
 				} else {
-					if (restPoint == 0) {
+					if (!isLevelUp) {
 						useNowPoint = addPoint;
 					} else {
 						useNowPoint = restPoint;

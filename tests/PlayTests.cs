@@ -110,6 +110,10 @@ namespace CatDiary.Tests
             Assert.Equal(1, run.Int("review_enable"));
             Assert.Equal(1, run.Int("nomal_diary_status"));
             Assert.InRange(float.Parse(run.Prefs["status_width"].value), 40f, 42.5f);
+
+            var exact = Start(Played(("user_money", 10), ("user_level", 2), ("user_point", 0)), "click FoodList/niboshi;click EnterButton;wait 7;pause");
+            Assert.Equal(3, exact.Int("user_level"));
+            Assert.Equal(0, exact.Int("user_point"));
         }
     }
 
