@@ -178,7 +178,7 @@ namespace CatDiaryHost
         {
             var t = go.transform;
             var size = t is RectTransform r ? r.sizeDelta : Vector2.zero;
-            var lines = new List<string> { $"{go.name}: active={go.activeInHierarchy} (self {go.activeSelf}) position={t.position} local={t.localPosition} size={size} scale={t.localScale}" };
+            var lines = new List<string> { $"{go.name}: active={go.activeInHierarchy} (self {go.activeSelf}) position={t.position} local={t.localPosition} size={size} scale={t.localScale} rotation={t.rotation}" };
             foreach (var c in go.GetComponents())
             {
                 switch (c)

@@ -314,12 +314,12 @@ public class CatAnimation : MonoBehaviour {
             // The hand toy sits one unit on the side the cat faces. Scale x of -1 means facing
             // right, so the toy goes to x + 1.
             loadPos = new Vector3(pos.x + 1.0f * (mainObject.transform.localScale.x * -1.0f), pos.y + 0.5f, 0.5f);
-            rotPos = new Quaternion(45.0f, 0.0f, 0.0f, 0.0f);
+            rotPos = Quaternion.Euler(45.0f, 0.0f, 0.0f);
         }
         else
         {
             loadPos = new Vector3(pos.x, pos.y - (mainObject.transform.localScale.y / 1.15f), 0.5f);
-            rotPos = new Quaternion(0.0f, 0.0f, 0.0f, 0.0f);
+            rotPos = Quaternion.identity;
         }
         GameObject toyItem = (GameObject)Instantiate(Resources.Load("Prefab/PlayingItem") as GameObject, loadPos, rotPos);
         // Mirrors the toy to match the cat's facing.

@@ -343,7 +343,7 @@ SmaAdVideoPlugin.Instance.CanPlayVideo() ;
   public void setTapImage ( GameObject parent ,  Vector3 posision ) { 
     
     Vector3 localScale = new Vector3 ( 1f ,1f ,1f ) ;
-    Quaternion rotation = new Quaternion (0f ,0f ,0f ,0f ) ;
+    Quaternion rotation = Quaternion.identity ;
     tapImage = (GameObject)Instantiate (Resources.Load("Prefab/TapImage")as GameObject ,localScale , rotation ) ;
     RectTransform rcTransform = tapImage.GetComponent<RectTransform>() ;
 
@@ -479,7 +479,7 @@ SmaAdVideoPlugin.Instance.CanPlayVideo() ;
         var x =  CommonDefine.minX + CommonDefine.maxX/3 ;
         var y =  CommonDefine.maxY + (CommonDefine.minY/2) ;
         Vector3 localScale = new Vector3 ( 1f ,1f ,1f ) ;
-        Quaternion rotation = new Quaternion (0f ,0f ,0f ,0f ) ;
+        Quaternion rotation = Quaternion.identity ;
         GameObject slideTapImage = (GameObject)Instantiate (Resources.Load("Prefab/TapImage_tk2d")as GameObject ,localScale , rotation ) ;
         RectTransform rcTransform = slideTapImage.GetComponent<RectTransform>() ;
 

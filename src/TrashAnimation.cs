@@ -166,7 +166,7 @@ public class TrashAnimation : MonoBehaviour {
 						SoundManager.instance.PlaySingle( trashSound2, SoundManager.soundType.trash );
 
 						Vector3 pos = new Vector3( box.transform.position.x, box.transform.localPosition.y, 1);
-						Quaternion rot = new Quaternion( 0, 0, 0, 0);
+						Quaternion rot = Quaternion.identity;
 
 						coin = (GameObject)Instantiate (Resources.Load("Prefab/Coin") as GameObject, pos, rot);
 						GameObject cameraObj = GameObject.FindWithTag("tk2dCamera");

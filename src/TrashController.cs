@@ -179,7 +179,7 @@ public class TrashController : MonoBehaviour {
 		}
 
 		Vector3 pos = new Vector3( x , y , 3);
-		Quaternion rot = new Quaternion( 0, 0, 0, 0);
+		Quaternion rot = Quaternion.identity;
 		CommonDefine.trashType type = ProbabilityCalclator.DetermineFromDict( trashPerDict );
 
 		if( CommonDefine.isTutorialMode )

@@ -81,10 +81,10 @@ namespace CatDiary.Tests
         [Fact]
         public void AToyIsPlayedWithAndPaidForAndCancelDoesNothing()
         {
-            var run = Start(Played(("user_money", 600), ("user_level", 10)), "click FoodList/niboshi;click CancelButton;show;click ToyList/neko_jarashi;show;click EnterButton;inspect playingItem;inspect CatObject;wait 1.2;show",
-                "--seed", "1");
-            run.Saw("MoneyText: 600", "MainText: ねこじゃらし\\nを使用しますか？", "sprite: 1_item_thumb_hand", "playing=cat-play",
-                "particles: HeartParticle", "sound: happy_se", "MoneyText: 580");
+            var run = Start(Played(("user_money", 600), ("user_level", 10)), "click FoodList/niboshi;click CancelButton;show;click ToyList/neko_jarashi;show;click EnterButton;inspect playingItem;inspect CatObject;wait 1.2;show;"
+                + "wait 3;click ToyList/keito;click EnterButton;inspect playingItem", "--seed", "1");
+            run.Saw("MoneyText: 600", "MainText: ねこじゃらし\\nを使用しますか？", "rotation=(0.38, 0, 0, 0.92)", "sprite: 1_item_thumb_hand", "playing=cat-play",
+                "particles: HeartParticle", "sound: happy_se", "MoneyText: 580", "rotation=(0, 0, 0, 1)", "sprite: 1_item_thumb_ball");
             Assert.Equal(20, run.Int("user_point"));
         }
 

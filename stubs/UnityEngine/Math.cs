@@ -47,6 +47,16 @@ namespace UnityEngine
             float h = angle * Mathf.Deg2Rad / 2, s = (float)Math.Sin(h);
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
         }
+        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+        /// <summary>Turns z degrees about z, then x about x, then y about y.</summary>
+        public static Quaternion Euler(float x, float y, float z) =>
+            AngleAxis(y, new Vector3(0, 1, 0)) * AngleAxis(x, new Vector3(1, 0, 0)) * AngleAxis(z, Vector3.forward);
+        public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
+            a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
+            a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
+            a.w * b.z + a.x * b.y - a.y * b.x + a.z * b.w,
+            a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+        public override string ToString() => $"({x:0.##}, {y:0.##}, {z:0.##}, {w:0.##})";
     }
 
     public struct Color
