@@ -83,11 +83,12 @@ public class TrashController : MonoBehaviour {
 		int time = nowTime - PlayerPrefs.GetInt( CommonDefine.TRASH_LAST_UPDATE, 1 );
 
 		// Catches up on the time spent away, spending each interval in turn until the time runs
-		// out or the limit is reached.
+		// out or the limit is reached. Each spawn resets the timestamp, as in Update.
 		while( perTime[ trashQuantity ] < time && trashQuantity < trashLimit ) {
 			time -= perTime[ trashQuantity ];
 			makeTrash();
 			trashQuantity++;
+			PlayerPrefs.SetInt( CommonDefine.TRASH_LAST_UPDATE, nowTime );
 		}
 	}
 

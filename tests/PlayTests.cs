@@ -62,9 +62,9 @@ namespace CatDiary.Tests
         public void TrashAppearsEveryThreeSecondsAndTimeAwayIsCaughtUp()
         {
             var run = Start(Played(("trash_last_update", Now - 19)), "wait 0.2", "--seed", "3");
-            Assert.Equal(7, run.Int("user_trash"));
+            Assert.Equal(6, run.Int("user_trash"));
             var more = Start(Played(("trash_last_update", Now)), "wait 4.2;pause;wait 5;resume;wait 0.2;pause", "--seed", "3");
-            Assert.Equal(3, more.Int("user_trash"));
+            Assert.Equal(2, more.Int("user_trash"));
         }
 
         [Fact]
@@ -72,7 +72,7 @@ namespace CatDiary.Tests
         {
             var run = Start(Played(("trash_last_update", Now - 40)), "wait 0.1;tap scrap;swipe footprint;tap footprint;wait 1.1;show;wait 1.1;show;pause", "--seed", "3");
             run.Saw("sound: trash_throw_se", "sound: trash_in_se", "sound: trash_in_se", "sound: addCoin_se", "MoneyText: 3", "sound: addCoin_se", "MoneyText: 4");
-            Assert.Equal(12, run.Int("user_trash"));
+            Assert.Equal(11, run.Int("user_trash"));
         }
     }
 
