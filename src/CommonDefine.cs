@@ -212,9 +212,12 @@ public class CommonDefine : MonoBehaviour {
 		char[] charArr = {'.'};
 		string[] strArr = bundleVersion.Split(charArr);
 
-		string convertVal = strArr[0] + strArr[1] + strArr[2];
-
-		return int.Parse(convertVal);
+		// 各桁を3桁ずつに並べる (足りない桁は0)
+		int convertVal = 0;
+		for (int i = 0; i < 3; i++) {
+			convertVal = convertVal * 1000 + (i < strArr.Length ? int.Parse(strArr[i]) : 0);
+		}
+		return convertVal;
 	}
 
 	private static string GetAppVersionName_Android()

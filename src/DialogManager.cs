@@ -347,8 +347,8 @@ SmaAdVideoPlugin.Instance.CanPlayVideo() ;
     tapImage = (GameObject)Instantiate (Resources.Load("Prefab/TapImage")as GameObject ,localScale , rotation ) ;
     RectTransform rcTransform = tapImage.GetComponent<RectTransform>() ;
 
-    TapImageController.mode mode = tapImage.GetComponent<TapImageController> ( ).animeMode ;
-    mode = TapImageController.mode.flicker ;
+    TapImageController controller = tapImage.GetComponent<TapImageController> ( ) ;
+    controller.animeMode = TapImageController.mode.flicker ;
     Transform tf = parent.GetComponent<Transform>();
     tapImage.transform.SetParent ( tf ) ;
     rcTransform.localPosition = posision ;
@@ -483,8 +483,8 @@ SmaAdVideoPlugin.Instance.CanPlayVideo() ;
         GameObject slideTapImage = (GameObject)Instantiate (Resources.Load("Prefab/TapImage_tk2d")as GameObject ,localScale , rotation ) ;
         RectTransform rcTransform = slideTapImage.GetComponent<RectTransform>() ;
 
-        TapImageController.mode mode = slideTapImage.GetComponent<TapImageController> ( ).animeMode ;
-        mode = TapImageController.mode.slide ;
+        TapImageController controller = slideTapImage.GetComponent<TapImageController> ( ) ;
+        controller.animeMode = TapImageController.mode.slide ;
         slideTapImage.transform.SetParent ( tf ) ;
         rcTransform.localPosition = new Vector3 ( x,y + 0.50f,1f)  ;
      

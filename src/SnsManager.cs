@@ -62,6 +62,7 @@ public class SnsManager : MonoBehaviour {
 
         // 画像を指定した場所へ一時保存
         File.WriteAllBytes(out_path, www.bytes);
+        www.Dispose();
 
         // 画像を添付してシェア
         SocialConnector.Share(msg, null, out_path);

@@ -210,8 +210,9 @@ public class TrashAnimation : MonoBehaviour {
 
 	void AngleUpdate() {
 		Vector3 velocity = trash.transform.localPosition - prev;
-		// Rotation is applied only when movement is under 0.01.
-		if( velocity.magnitude < 0.01f ) {
+		// Rotation follows the motion only when it moved more than 0.01, so a near-zero vector
+		// gives no angle.
+		if( velocity.magnitude > 0.01f ) {
 			float angle = Mathf.Atan2 (velocity.y, velocity.x) * Mathf.Rad2Deg + 90;
 			trash.transform.rotation = Quaternion.AngleAxis (angle, Vector3.forward);
 		}

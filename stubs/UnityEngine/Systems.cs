@@ -147,12 +147,13 @@ namespace UnityEngine
         public static void OpenURL(string url) => Engine.Print("open url: " + url);
     }
 
-    /// <summary>Reads a local file.</summary>
+    /// <summary>Reads a local file whole, so Dispose has nothing to release.</summary>
     public class WWW
     {
         public readonly byte[] bytes;
         public bool isDone => true;
         public WWW(string url) { bytes = File.ReadAllBytes(url); }
+        public void Dispose() { }
     }
 
     /// <summary>
