@@ -321,7 +321,7 @@ public class CatAnimation : MonoBehaviour {
             loadPos = new Vector3(pos.x, pos.y - (mainObject.transform.localScale.y / 1.15f), 0.5f);
             rotPos = Quaternion.identity;
         }
-        GameObject toyItem = (GameObject)Instantiate(Resources.Load("Prefab/PlayingItem") as GameObject, loadPos, rotPos);
+        GameObject toyItem = Instantiate(Resources.Load("Prefab/PlayingItem") as GameObject, loadPos, rotPos);
         // Mirrors the toy to match the cat's facing.
         toyItem.transform.localScale = new Vector2(mainObject.transform.localScale.x, 1.0f);
         tk2dSprite tk2dSpr = toyItem.GetComponent<tk2dSprite>();
@@ -467,7 +467,7 @@ public class CatAnimation : MonoBehaviour {
 		mainObject.GetComponent<Rigidbody>().velocity = direction * moveForce;
 	}
 	private void goRightDown() {
-		float rand = UnityEngine.Random.Range(-1f, (float)0);
+		float rand = UnityEngine.Random.Range(-1f, 0f);
 		mainObject.transform.localScale = new Vector2 (-1.0f, 1.0f);
 		// 向きはランダム斜め
 		Vector2 direction = new Vector2(1, rand).normalized;
@@ -481,7 +481,7 @@ public class CatAnimation : MonoBehaviour {
 		mainObject.GetComponent<Rigidbody>().velocity = direction * moveForce;
 	}
 	private void goLeftDown() {
-		float rand = UnityEngine.Random.Range(-1f, (float)0);
+		float rand = UnityEngine.Random.Range(-1f, 0f);
 		mainObject.transform.localScale = new Vector2 (1.0f, 1.0f);
 		// 向きはランダム斜め
 		Vector2 direction = new Vector2(-1, rand).normalized;

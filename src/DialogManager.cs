@@ -344,7 +344,7 @@ SmaAdVideoPlugin.Instance.CanPlayVideo() ;
     
     Vector3 localScale = new Vector3 ( 1f ,1f ,1f ) ;
     Quaternion rotation = Quaternion.identity ;
-    tapImage = (GameObject)Instantiate (Resources.Load("Prefab/TapImage")as GameObject ,localScale , rotation ) ;
+    tapImage = Instantiate (Resources.Load("Prefab/TapImage")as GameObject ,localScale , rotation ) ;
     RectTransform rcTransform = tapImage.GetComponent<RectTransform>() ;
 
     TapImageController controller = tapImage.GetComponent<TapImageController> ( ) ;
@@ -480,7 +480,7 @@ SmaAdVideoPlugin.Instance.CanPlayVideo() ;
         var y =  CommonDefine.maxY + (CommonDefine.minY/2) ;
         Vector3 localScale = new Vector3 ( 1f ,1f ,1f ) ;
         Quaternion rotation = Quaternion.identity ;
-        GameObject slideTapImage = (GameObject)Instantiate (Resources.Load("Prefab/TapImage_tk2d")as GameObject ,localScale , rotation ) ;
+        GameObject slideTapImage = Instantiate (Resources.Load("Prefab/TapImage_tk2d")as GameObject ,localScale , rotation ) ;
         RectTransform rcTransform = slideTapImage.GetComponent<RectTransform>() ;
 
         TapImageController controller = slideTapImage.GetComponent<TapImageController> ( ) ;

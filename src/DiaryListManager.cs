@@ -30,7 +30,7 @@ public class DiaryListManager : MonoBehaviour {
 		// Five special entries, pages 1 to 5, each tied to its own special_N diary type.
 		for( int i = 0; i < 5; i++  ){
 
-			GameObject obj = Instantiate(contents_prefab) as GameObject;
+			GameObject obj = Instantiate(contents_prefab);
 
 			Button bt  = obj.GetComponent<Button>();
 			// The outline is switched off on every fresh instance, whatever state the prefab
@@ -85,7 +85,7 @@ public class DiaryListManager : MonoBehaviour {
 		for( int i = 0; i < 35; i++  ){
 
 
-			GameObject obj = Instantiate(contents_prefab) as GameObject;
+			GameObject obj = Instantiate(contents_prefab);
 
 			Button bt  = obj.GetComponent<Button>();
 			var outline = bt.GetComponent<Outline>();

@@ -28,7 +28,7 @@ public class FoodContentsController : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		for( int i = 0; i < 4; i++  ){
-			GameObject obj = Instantiate(food_prefab) as GameObject;
+			GameObject obj = Instantiate(food_prefab);
 
 			// Text + Animation set
 			// object is ItemButtonObjectController in food_prefab

@@ -58,7 +58,7 @@ public class PointManager : MonoBehaviour {
 				int nowLevel = PlayerPrefs.GetInt (CommonDefine.LEVEL, 1);
 
 				float tempWidth = maxWidth / (maxPointArray [nowLevel]); 
-				float subWidth = tempWidth * (int)nowPoint;
+				float subWidth = tempWidth * nowPoint;
 				if(maxWidth2 >= subWidth) {
 					allowProgressUpdate = false;
 					PlayerPrefs.SetFloat(CommonDefine.ADD_WIDTH, 0);

@@ -168,7 +168,7 @@ public class TrashAnimation : MonoBehaviour {
 						Vector3 pos = new Vector3( box.transform.position.x, box.transform.localPosition.y, 1);
 						Quaternion rot = Quaternion.identity;
 
-						coin = (GameObject)Instantiate (Resources.Load("Prefab/Coin") as GameObject, pos, rot);
+						coin = Instantiate (Resources.Load("Prefab/Coin") as GameObject, pos, rot);
 						GameObject cameraObj = GameObject.FindWithTag("tk2dCamera");
 						Transform cameraTrans = cameraObj.GetComponent<Transform>();
 						coin.transform.SetParent( cameraTrans );

@@ -145,7 +145,7 @@ public class TrashController : MonoBehaviour {
 
 	void makeTrash() {
 		if (trashQuantity > trashLimit) {
-			trashQuantity = 15;
+			trashQuantity = trashLimit;
 			return;
 		}
 		float x = 0f;
@@ -190,30 +190,30 @@ public class TrashController : MonoBehaviour {
 
 		switch (type) {
 		case CommonDefine.trashType.scrap:
-			obj = ( GameObject )Instantiate (scrap, pos, rot);
+			obj = Instantiate (scrap, pos, rot);
 			obj.name = "scrap";
 			break;
 
 		case CommonDefine.trashType.scratch:
 			// Scratch and sand always spawn at fixed offsets from the toilet.
 			Vector3 posScratch = new Vector3( toilet.transform.position.x - 1, toilet.transform.position.y + 1.2f, 3);
-			obj = ( GameObject )Instantiate (scratch, posScratch, rot);
+			obj = Instantiate (scratch, posScratch, rot);
 			obj.GetComponent<BoxCollider>().isTrigger = true;
 			obj.name = "scratch";
 			break;
 
 		case CommonDefine.trashType.sand:
 			Vector3 posSand = new Vector3( toilet.transform.position.x, toilet.transform.position.y - 0.7f, 3);
-			obj = ( GameObject )Instantiate (sand, posSand, rot);
+			obj = Instantiate (sand, posSand, rot);
 			obj.name = "sand";
 			break;
 
 		case CommonDefine.trashType.footprint:
-			obj = ( GameObject )Instantiate (footprint, pos, rot);
+			obj = Instantiate (footprint, pos, rot);
 			obj.name = "footprint";
 			break;
 		default:
-			obj = ( GameObject )Instantiate (scrap, pos, rot);
+			obj = Instantiate (scrap, pos, rot);
 			break;
 		}
 		obj.transform.SetParent(cameraTrans);
