@@ -119,8 +119,8 @@ public class CatAnimation : MonoBehaviour {
 			//寝る
 			float rand2 = UnityEngine.Random.value;
 			if (rand2 <= 0.5) {
-				var resource22 = Resources.Load("Spine/cat_move/cat-walk_SkeletonData") as SkeletonDataAsset;
-				mySpine.skeletonDataAsset = resource22;
+				var resource = Resources.Load("Spine/cat_move/cat-walk_SkeletonData") as SkeletonDataAsset;
+				mySpine.skeletonDataAsset = resource;
 				mySpine.skeletonDataAsset.Reset ();
 				mySpine.AnimationName = "";
 				mySpine.Initialize(true);
@@ -130,8 +130,8 @@ public class CatAnimation : MonoBehaviour {
 				// across reinitializations.
 				mySpine.state.Complete += OnCompleteSpineNobiAnim;
 			} else {
-				var resource3 = Resources.Load("Spine/cat_sleeping/cat-sty_SkeletonData") as SkeletonDataAsset;
-				mySpine.skeletonDataAsset = resource3;
+				var resource = Resources.Load("Spine/cat_sleeping/cat-sty_SkeletonData") as SkeletonDataAsset;
+				mySpine.skeletonDataAsset = resource;
 				mySpine.skeletonDataAsset.Reset ();
 				mySpine.AnimationName = "";
 				mySpine.Initialize(true);

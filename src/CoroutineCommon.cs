@@ -9,8 +9,8 @@ public class CoroutineCommon : MonoBehaviour {
 	// Use this for initialization
 	public void init(){
 		// Coroutines run on this separate object, so every call must come after init.
-		GameObject Object = new GameObject ("CoroutineCommon");
-		self = Object.AddComponent<CoroutineCommon> ();
+		GameObject coroutineObject = new GameObject ("CoroutineCommon");
+		self = coroutineObject.AddComponent<CoroutineCommon> ();
 	}
 		
 	// 処理開始

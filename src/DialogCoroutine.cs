@@ -37,9 +37,9 @@ public class DialogCoroutine : MonoBehaviour {
 		yield return new WaitForSeconds(15);
 
 		GameObject obj = GameObject.Find ("ManagerObject").GetComponent<CanvasManager> ().dialogView;
-		DialogManager item = obj.GetComponent<DialogManager> ();
+		DialogManager dialogManager = obj.GetComponent<DialogManager> ();
 
-		item.CheckWaitingDialog ();
+		dialogManager.CheckWaitingDialog ();
 	}
 
 	IEnumerator DoCallWaitForSeconds_DIALOG () 
@@ -47,8 +47,8 @@ public class DialogCoroutine : MonoBehaviour {
 		yield return new WaitForSeconds(3);
 
 		GameObject obj = GameObject.Find ("ManagerObject").GetComponent<CanvasManager> ().dialogView;
-		DialogManager item = obj.GetComponent<DialogManager> ();
+		DialogManager dialogManager = obj.GetComponent<DialogManager> ();
 
-		item.CheckWaitingDialog ();
+		dialogManager.CheckWaitingDialog ();
 	}
 }

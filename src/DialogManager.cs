@@ -342,9 +342,9 @@ SmaAdVideoPlugin.Instance.CanPlayVideo() ;
 
   public void setTapImage ( GameObject parent ,  Vector3 posision ) { 
     
-    Vector3 localScale = new Vector3 ( 1f ,1f ,1f ) ;
+    Vector3 startPosition = new Vector3 ( 1f ,1f ,1f ) ;
     Quaternion rotation = Quaternion.identity ;
-    tapImage = Instantiate (Resources.Load("Prefab/TapImage")as GameObject ,localScale , rotation ) ;
+    tapImage = Instantiate (Resources.Load("Prefab/TapImage")as GameObject ,startPosition , rotation ) ;
     RectTransform rcTransform = tapImage.GetComponent<RectTransform>() ;
 
     TapImageController controller = tapImage.GetComponent<TapImageController> ( ) ;
@@ -478,9 +478,9 @@ SmaAdVideoPlugin.Instance.CanPlayVideo() ;
         // space, and nudged up by 0.5.
         var x =  CommonDefine.minX + CommonDefine.maxX/3 ;
         var y =  CommonDefine.maxY + (CommonDefine.minY/2) ;
-        Vector3 localScale = new Vector3 ( 1f ,1f ,1f ) ;
+        Vector3 startPosition = new Vector3 ( 1f ,1f ,1f ) ;
         Quaternion rotation = Quaternion.identity ;
-        GameObject slideTapImage = Instantiate (Resources.Load("Prefab/TapImage_tk2d")as GameObject ,localScale , rotation ) ;
+        GameObject slideTapImage = Instantiate (Resources.Load("Prefab/TapImage_tk2d")as GameObject ,startPosition , rotation ) ;
         RectTransform rcTransform = slideTapImage.GetComponent<RectTransform>() ;
 
         TapImageController controller = slideTapImage.GetComponent<TapImageController> ( ) ;

@@ -165,8 +165,8 @@ public class DiaryListManager : MonoBehaviour {
 	/// type is the button name set in setList, so only "special" and "nomal" do anything.
 	/// </summary>
 	private void openDiary(int page, string type) {
-		GameObject canvasManger = GameObject.Find ("ManagerObject").GetComponent<CanvasManager> ().diaryView;
-		DiaryManager dm = canvasManger.GetComponent<DiaryManager> ();
+		GameObject diaryView = GameObject.Find ("ManagerObject").GetComponent<CanvasManager> ().diaryView;
+		DiaryManager dm = diaryView.GetComponent<DiaryManager> ();
 
 		if (type == "special") {
 			switch (page) {
@@ -195,7 +195,7 @@ public class DiaryListManager : MonoBehaviour {
 		// are not new.
 		CloseList ();
 
-		canvasManger.SetActive (true);
+		diaryView.SetActive (true);
 	}
 
 	public void OpenList() {

@@ -47,8 +47,8 @@ public class DiaryManager : MonoBehaviour {
 	private void backView() {
 
 		if (!isNew) {
-			GameObject canvasManger = GameObject.Find ("ManagerObject").GetComponent<CanvasManager> ().diaryListView;
-			DiaryListManager dv = canvasManger.GetComponent<DiaryListManager> ();
+			GameObject diaryListView = GameObject.Find ("ManagerObject").GetComponent<CanvasManager> ().diaryListView;
+			DiaryListManager dv = diaryListView.GetComponent<DiaryListManager> ();
 			dv.OpenList ();
 		}
 
@@ -63,8 +63,8 @@ public class DiaryManager : MonoBehaviour {
 				// back to 0 once it has been shown.
 				if (reviewEnable == 1) {
 					// show review dialog
-					GameObject canvasManger = GameObject.Find ("ManagerObject").GetComponent<CanvasManager> ().doubleButtonDialogView;
-					DoubleButtonDialogManager dm = canvasManger.GetComponent<DoubleButtonDialogManager> ();
+					GameObject doubleButtonDialogView = GameObject.Find ("ManagerObject").GetComponent<CanvasManager> ().doubleButtonDialogView;
+					DoubleButtonDialogManager dm = doubleButtonDialogView.GetComponent<DoubleButtonDialogManager> ();
 					dm.showDialog (CommonDefine.doubleButtonDialogType.review);
 					// reset reviewCount
 					PlayerPrefs.SetInt (CommonDefine.REVIEW_COUNT, 0);
@@ -76,8 +76,8 @@ public class DiaryManager : MonoBehaviour {
 		}
 
 		if (CommonDefine.isTutorialMode) {
-			GameObject canvasManger = GameObject.Find ("ManagerObject").GetComponent<CanvasManager> ().dialogView;
-			DialogManager dm = canvasManger.GetComponent<DialogManager> ();
+			GameObject dialogView = GameObject.Find ("ManagerObject").GetComponent<CanvasManager> ().dialogView;
+			DialogManager dm = dialogView.GetComponent<DialogManager> ();
 			dm.showDialog (CommonDefine.dialogType.tutorial3, null);
 		}
 
@@ -101,8 +101,8 @@ public class DiaryManager : MonoBehaviour {
 		if (totalKind >= 20) {
 			CommonDefine.diaryStatus specialStatus = CommonDefine.CheckStatus (5, CommonDefine.diaryType.special_5);
 			if (specialStatus == CommonDefine.diaryStatus.close) {
-				GameObject canvasManger = GameObject.Find ("ManagerObject").GetComponent<CanvasManager> ().dialogView;
-				DialogManager dm = canvasManger.GetComponent<DialogManager> ();
+				GameObject dialogView = GameObject.Find ("ManagerObject").GetComponent<CanvasManager> ().dialogView;
+				DialogManager dm = dialogView.GetComponent<DialogManager> ();
 				dm.showDialog (CommonDefine.dialogType.open_diary, CommonDefine.diaryType.special_5);
 				return;
 			}
@@ -111,8 +111,8 @@ public class DiaryManager : MonoBehaviour {
 		if (totalKind >= 39) {
 			CommonDefine.diaryStatus specialStatus = CommonDefine.CheckStatus (4, CommonDefine.diaryType.special_5);
 			if (specialStatus == CommonDefine.diaryStatus.close) {
-				GameObject canvasManger = GameObject.Find ("ManagerObject").GetComponent<CanvasManager> ().dialogView;
-				DialogManager dm = canvasManger.GetComponent<DialogManager> ();
+				GameObject dialogView = GameObject.Find ("ManagerObject").GetComponent<CanvasManager> ().dialogView;
+				DialogManager dm = dialogView.GetComponent<DialogManager> ();
 				dm.showDialog (CommonDefine.dialogType.open_diary, CommonDefine.diaryType.special_4);
 				return;
 			}
@@ -121,8 +121,8 @@ public class DiaryManager : MonoBehaviour {
 		if (totalKind >= 40) {
 			int complete = PlayerPrefs.GetInt (CommonDefine.COMPLETE, 0);
 			if (complete == 0) {
-				GameObject canvasManger = GameObject.Find ("ManagerObject").GetComponent<CanvasManager> ().dialogView;
-				DialogManager dm = canvasManger.GetComponent<DialogManager> ();
+				GameObject dialogView = GameObject.Find ("ManagerObject").GetComponent<CanvasManager> ().dialogView;
+				DialogManager dm = dialogView.GetComponent<DialogManager> ();
 				dm.showDialog (CommonDefine.dialogType.complete, null);
 				// The flag is set right after the dialog is shown, so the complete dialog appears
 				// only once.

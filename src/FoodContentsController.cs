@@ -60,8 +60,8 @@ public class FoodContentsController : MonoBehaviour {
 			return;
 		}
 
-		GameObject canvasManger = GameObject.Find ("ManagerObject").GetComponent<CanvasManager> ().dialogView;
-		DialogManager dm = canvasManger.GetComponent<DialogManager> ();
+		GameObject dialogView = GameObject.Find ("ManagerObject").GetComponent<CanvasManager> ().dialogView;
+		DialogManager dm = dialogView.GetComponent<DialogManager> ();
 
 		dm.itemType = bt;
 

@@ -105,8 +105,8 @@ public class MenuManager : MonoBehaviour {
 	public void OpenLicence() {
 		CloseMenu ();
 
-		GameObject canvasManger = GameObject.Find ("ManagerObject").GetComponent<CanvasManager> ().dialogView;
-		DialogManager dm = canvasManger.GetComponent<DialogManager> ();
+		GameObject dialogView = GameObject.Find ("ManagerObject").GetComponent<CanvasManager> ().dialogView;
+		DialogManager dm = dialogView.GetComponent<DialogManager> ();
 		dm.showDialog (CommonDefine.dialogType.licence, null);
 	}
 

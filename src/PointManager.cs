@@ -38,19 +38,19 @@ public class PointManager : MonoBehaviour {
 			GameObject tempObject = GameObject.Find ("Progress_on");
 			RectTransform rt = tempObject.GetComponent<RectTransform>();
 
-			float maxWidth2 = rt.sizeDelta.x;	// 現在の経験値の幅
+			float currentWidth = rt.sizeDelta.x;	// 現在の経験値の幅
 
 			float addWidth = PlayerPrefs.GetFloat (CommonDefine.ADD_WIDTH, 0);
 
 
 			if (addWidth >= 2.5f) {
-				rt.sizeDelta = new Vector2(maxWidth2 + 2.5f, 45);
+				rt.sizeDelta = new Vector2(currentWidth + 2.5f, 45);
 			} else if(addWidth < 2.5f) {
 
 				if(addWidth > 0) {
-					rt.sizeDelta = new Vector2(maxWidth2 + addWidth, 45);
+					rt.sizeDelta = new Vector2(currentWidth + addWidth, 45);
 				} else if(addWidth <= 0) {
-					rt.sizeDelta = new Vector2(maxWidth2 + 1, 45);
+					rt.sizeDelta = new Vector2(currentWidth + 1, 45);
 				}
 
 
@@ -59,12 +59,12 @@ public class PointManager : MonoBehaviour {
 
 				float tempWidth = maxWidth / (maxPointArray [nowLevel]); 
 				float subWidth = tempWidth * nowPoint;
-				if(maxWidth2 >= subWidth) {
+				if(currentWidth >= subWidth) {
 					allowProgressUpdate = false;
 					PlayerPrefs.SetFloat(CommonDefine.ADD_WIDTH, 0);
 				}
 			}
-			if (maxWidth2 >= maxWidth) {
+			if (currentWidth >= maxWidth) {
 				rt.sizeDelta = new Vector2 (0, 45);
 				levelUp ();
 			}
